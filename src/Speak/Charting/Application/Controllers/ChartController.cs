@@ -164,7 +164,7 @@ namespace Sitecore.Speak.Charting.Application.Controllers
                         reqDateStr = date.ToString("MM-dd-yyyy");
                         break;
                     case "Month":
-                        date = newStartDate.AddMonths(i - 1);
+                        date = newStartDate.AddMonths(i);
                         category = date.ToString("MMM yyyy");
                         reqDateStr = date.ToString("MM-dd-yyyy");
                         break;
@@ -233,15 +233,16 @@ namespace Sitecore.Speak.Charting.Application.Controllers
         }
 
         /// <summary>
-        /// Finds the start date of the week that contains the given date. The week number uses a
-        /// Sunday-based, first-day rule. The base is the year's first Thursday, as in ISO-style
-        /// numbering.
+        /// Finds the start date of the week that contains the given date. The week number uses the
+        /// ISO-style rule (first four-day week, weeks starting on Monday), and its base is the
+        /// year's first Thursday.
         /// </summary>
         public static DateTime GetWeekStartDate(DateTime date)
         {
-            var year = date.Year;
             var cal = DateTimeFormatInfo.CurrentInfo.Calendar;
-            var weekNum = cal.GetWeekOfYear(date, CalendarWeekRule.FirstDay, DayOfWeek.Sunday);
+            var weekNum = cal.GetWeekOfYear(date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+            // Early January days in the previous year's last week count from that year's base.
+            var year = date.Month == 1 && weekNum > 50 ? date.Year - 1 : date.Year;
             var jan1 = new DateTime(year, 1, 1);
             // The offset can be negative. For example, 1 Jan 2021 is a Friday, so Thursday(4) -
             // Friday(5) = -1, and firstThursday is 31 Dec 2020.
