@@ -2,6 +2,7 @@ using System.Web.Mvc;
 using System.Web.Routing;
 using Sitecore.Configuration;
 using Sitecore.Pipelines;
+using Sitecore.Speak.Charting.Application.Controllers;
 
 namespace Sitecore.Speak.Charting.Pipelines.Initialize
 {
@@ -13,7 +14,7 @@ namespace Sitecore.Speak.Charting.Pipelines.Initialize
     public virtual void Process(PipelineArgs args)
     {
       RouteTable.Routes.MapRoute("SpeakCharting", SpeakChartingSettings.Mvc.CommandRoutePrefix + "{controller}/{action}", null,
-        new[] { "Sitecore.Speak.Charting.Application.Controllers" });
+        new[] { typeof(ChartController).Namespace });
     }
   }
 }
