@@ -49,21 +49,15 @@ namespace Charting.Tests
     [Fact]
     public void TestGenericRequestDataEchoesTheQuery()
     {
-      var result = (JsonResult)controller.TestGenericRequestData("x", "asc", "10", "2", "week", "p", "r");
-
-      Assert.Equal(JsonRequestBehavior.AllowGet, result.JsonRequestBehavior);
-      Assert.Equal(@"{""DataUrl"":""x"",""Sorting"":""asc"",""PageSize"":""10"",""PageNumber"":""2"",""ResolutionRange"":""week"",""Parameters"":""p"",""RequestParameters"":""r""}",
-        new JavaScriptSerializer().Serialize(result.Data));
+      AssertJson(controller.TestGenericRequestData("x", "asc", "10", "2", "week", "p", "r"),
+        @"{""DataUrl"":""x"",""Sorting"":""asc"",""PageSize"":""10"",""PageNumber"":""2"",""ResolutionRange"":""week"",""Parameters"":""p"",""RequestParameters"":""r""}");
     }
 
     [Fact]
     public void TestRequestDataEchoesTheQuery()
     {
-      var result = (JsonResult)controller.TestRequestData("x", "03-01-2026", "03-31-2026", "day", "month", "p", "r");
-
-      Assert.Equal(JsonRequestBehavior.AllowGet, result.JsonRequestBehavior);
-      Assert.Equal(@"{""DataUrl"":""x"",""DateFrom"":""03-01-2026"",""DateTo"":""03-31-2026"",""Resolution"":""day"",""ResolutionRange"":""month"",""Parameters"":""p"",""RequestParameters"":""r""}",
-        new JavaScriptSerializer().Serialize(result.Data));
+      AssertJson(controller.TestRequestData("x", "03-01-2026", "03-31-2026", "day", "month", "p", "r"),
+        @"{""DataUrl"":""x"",""DateFrom"":""03-01-2026"",""DateTo"":""03-31-2026"",""Resolution"":""day"",""ResolutionRange"":""month"",""Parameters"":""p"",""RequestParameters"":""r""}");
     }
 
     [Fact]
@@ -99,6 +93,12 @@ namespace Charting.Tests
     {
       AssertFile(controller.GetListData("top"), "UltraData/JSON/List/top.json", "text/json");
       Assert.Null(cookies["TestCookie"]);
+    }
+
+    private static void AssertJson(ActionResult result, string json)
+    {
+      Assert.Equal(JsonRequestBehavior.AllowGet, ((JsonResult)result).JsonRequestBehavior);
+      Assert.Equal(json, new JavaScriptSerializer().Serialize(((JsonResult)result).Data));
     }
 
     private static void AssertFile(FileResult result, string file, string contentType)
