@@ -65,13 +65,13 @@ namespace Charting.Tests
     {
       AssertFile(controller.Data(resolution: "Day", resolutionRange: "week"), "ChartData/JSON/Traffic/week_day.json", "text/json");
       Assert.Equal("TestCookie Value", cookies["TestCookie"].Value);
-      Assert.Throws<ArgumentNullException>(() => controller.Data(resolution: "day", resolutionRange: "Week"));
+      Assert.Equal(404, Assert.Throws<HttpException>(() => controller.Data(resolution: "day", resolutionRange: "Week")).GetHttpCode());
     }
 
     [Fact]
     public void DataServesNoFileOutsideItsFolder()
     {
-      Assert.Throws<ArgumentNullException>(() => controller.Data(resolution: "day", resolutionRange: "../Journey/month"));
+      Assert.Equal(404, Assert.Throws<HttpException>(() => controller.Data(resolution: "day", resolutionRange: "../Journey/month")).GetHttpCode());
     }
 
     [Fact]

@@ -71,7 +71,7 @@ namespace Sitecore.Speak.Charting.Application.Controllers
 
         public FileResult GetJourneyDataFromFile(string dataUrl, string dateFrom, string dateTo, string resolution, string resolutionRange, string parameters, string requestParameters)
         {
-            var full = MapDataPath("/sitecore/shell/client/Applications/Demos/SpeakCharting/ChartData/JSON/Journey", String.Format("{0}_{1}.json", resolutionRange, resolution.ToLower()));
+            var full = MapDataPath("/sitecore/shell/client/Applications/Demos/SpeakCharting/ChartData/JSON/Journey", String.Format("{0}_{1}.json", resolutionRange, (resolution ?? "").ToLower()));
             var json = GetDataFile(full);
             Response.Cookies.Add(new System.Web.HttpCookie("TestCookie", "TestCookie Value"));
 
@@ -508,10 +508,10 @@ namespace Sitecore.Speak.Charting.Application.Controllers
         private static string GetDataFile(string fileName)
         {
             // A null name, which MapDataPath gives for an out-of-folder path, makes File.Exists
-            // return false, so the result is null.
+            // return false, so the request is answered as not found.
             if (!System.IO.File.Exists(fileName))
             {
-                return null;
+                throw new System.Web.HttpException(404, "No such data file.");
             }
 
             string jsonString;

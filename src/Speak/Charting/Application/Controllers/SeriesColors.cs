@@ -58,12 +58,12 @@ namespace Sitecore.Speak.Charting.Application.Controllers
     };
 
     /// <summary>
-    /// Wraps modulo Length - 1 (47), so index 50 gives 50 % 47 = 3, the fourth colour; a negative
+    /// Wraps modulo Length (48), so index 50 gives 50 % 48 = 2, the third colour; a negative
     /// index throws.
     /// </summary>
     public static string GetColorAtIndex(int index)
     {
-      return SeriesColors.colors[index % (SeriesColors.colors.Length - 1)];
+      return SeriesColors.colors[index % SeriesColors.colors.Length];
     }
   }
 }
